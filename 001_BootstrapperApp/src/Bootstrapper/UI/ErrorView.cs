@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Bootstrapper.UI
+{
+	/// <summary>
+	/// Shown for any action other than install or uninstall, including after apply.
+	/// </summary>
+	public class ErrorView : InstallerViewBase
+	{
+		private IContainer components;
+
+		public ErrorView()
+		{
+			InitializeComponent();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			Label label = new Label();
+			SuspendLayout();
+			btnNext.Text = "&Close";
+			lblSubTitle.Size = new Size(116, 13);
+			lblSubTitle.Text = "Please contact support";
+			lblTitle.Size = new Size(124, 13);
+			lblTitle.Text = "Setup error occurred";
+			label.Location = new Point(17, 74);
+			label.Name = "lblErrorText";
+			label.Size = new Size(479, 54);
+			label.TabIndex = 2;
+			label.Text = "BeltaTor setup wizard ended prematurely because of an error. Your system has not been modified. To install this program at a later time, run setup wizard again.";
+			AutoScaleDimensions = new SizeF(6f, 13f);
+			AutoScaleMode = AutoScaleMode.Font;
+			Controls.Add(label);
+			Name = "ErrorView";
+			Controls.SetChildIndex(btnNext, 0);
+			Controls.SetChildIndex(label, 0);
+			ResumeLayout(false);
+		}
+	}
+}
