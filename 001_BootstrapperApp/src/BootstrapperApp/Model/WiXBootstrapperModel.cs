@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using BootstrapperApp.BundleInfoLoader;
 using BootstrapperApp.Consts;
 using BootstrapperApp.Helpers;
-using BootstrapperApp.Helpers.Extensions;
 using BootstrapperApp.Installer;
 using BootstrapperApp.Installer.EngineManager;
 using WixToolset.BootstrapperApplicationApi;

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Windows;
-using BootstrapperApp.CustomControls;
 using BootstrapperApp.Model;
 using HardwareInfo;
 

@@ -2,9 +2,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media.Effects;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
-using BootstrapperApp.Utilities;
 using WixToolset.BootstrapperApplicationApi;
 
 namespace BootstrapperApp.View;

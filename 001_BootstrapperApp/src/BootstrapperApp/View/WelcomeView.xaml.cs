@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 
 namespace BootstrapperApp.View;
 

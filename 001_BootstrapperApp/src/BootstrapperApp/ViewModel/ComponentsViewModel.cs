@@ -1,9 +1,8 @@
 using BootstrapperApp.Handlers.FolderHandler;
 using BootstrapperApp.Installer.InstallerManager;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using BootstrapperApp.RelayCommand;
-using BootstrapperApp.WiXAdapter.WiXAdapter;
 using Caliburn.Micro;
 using System.Collections.ObjectModel;
 using System.IO;

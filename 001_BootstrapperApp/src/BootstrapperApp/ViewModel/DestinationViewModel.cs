@@ -1,7 +1,5 @@
 using BootstrapperApp.Consts;
-using BootstrapperApp.Extensions;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
-using BootstrapperApp.Localization;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using BootstrapperApp.RelayCommand;
 using BootstrapperApp.Services.IOService;

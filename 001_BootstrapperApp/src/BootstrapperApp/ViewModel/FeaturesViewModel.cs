@@ -1,5 +1,5 @@
 using BootstrapperApp.Handlers.FolderHandler;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using BootstrapperApp.RelayCommand;
 using Caliburn.Micro;
@@ -44,6 +44,11 @@ namespace BootstrapperApp.ViewModel
 
         public bool IsDocumentationFolderVisible => _folderHandler.IsFolderExist(Path.Combine(Directory.GetCurrentDirectory(), "Documentation"));
         public bool IsAdditionalAppsFolderVisible => _folderHandler.IsFolderExist(Path.Combine(Directory.GetCurrentDirectory(), "Additional_Apps"));
+
+        public override bool CanExecute()
+        {
+            return true;
+        }
 
         public override void PerformPageSteps()
         {

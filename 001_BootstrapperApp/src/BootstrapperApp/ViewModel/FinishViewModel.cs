@@ -1,4 +1,4 @@
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using BootstrapperApp.RelayCommand;
 using BootstrapperApp.Services.IOService;

@@ -1,8 +1,9 @@
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using Caliburn.Micro;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using Component = BootstrapperApp.Model.Component;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,8 +1,6 @@
 using BootstrapperApp.Consts;
-using BootstrapperApp.Extensions;
 using BootstrapperApp.Installer.InstallerManager;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
-using BootstrapperApp.Localization;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using BootstrapperApp.RelayCommand;
 using Caliburn.Micro;

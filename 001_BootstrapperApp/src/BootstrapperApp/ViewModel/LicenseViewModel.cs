@@ -1,6 +1,5 @@
 using BootstrapperApp.Handlers.FileHandler;
 using BootstrapperApp.RelayCommand;
-using BootstrapperApp.Resources;
 using BootstrapperApp.Services.DialogService;
 using Caliburn.Micro;
 using System.Threading;

@@ -1,5 +1,6 @@
 using BootstrapperApp.Installer;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using BootstrapperApp.Interface;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using BootstrapperApp.Navigation;
 using BootstrapperApp.RelayCommand;
@@ -106,6 +107,11 @@ namespace BootstrapperApp.ViewModel
                 SelectedPage = _navigationService.NavigateToPage(_navigationService.GetPages().Last());
                 WiXBaModel.InstallState = InstallationState.CanceledByUser;
             }
+        }
+
+        public override bool CanExecute()
+        {
+            return true;
         }
 
         private void SelectPage(object param)

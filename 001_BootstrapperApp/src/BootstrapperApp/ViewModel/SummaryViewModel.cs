@@ -1,5 +1,5 @@
 using BootstrapperApp.Installer.InstallerManager;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using Caliburn.Micro;
 using System.Collections.ObjectModel;

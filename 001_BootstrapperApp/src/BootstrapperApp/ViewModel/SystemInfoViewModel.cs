@@ -1,5 +1,5 @@
 using HardwareInfo;
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using BootstrapperApp.SystemInfoCreator;
 using Caliburn.Micro;
@@ -47,11 +47,11 @@ namespace BootstrapperApp.ViewModel
         private ObservableCollection<EnvironmentCapabilityItem> _environmentCapabilityItems;
 
         /// <summary>
-        /// Next stays disabled while any item has the CheckUnsatisfied status.
+        /// Next stays disabled while any item has the Failed status.
         /// </summary>
         public override bool CanExecute()
         {
-            return EnvironmentCapabilityItems.All(a => a.ValidationResult.Status != ValidationStatus.CheckUnsatisfied);
+            return EnvironmentCapabilityItems.All(a => a.ValidationResult.Status != ValidationStatus.Failed);
         }
         public override void PerformPageSteps()
         {

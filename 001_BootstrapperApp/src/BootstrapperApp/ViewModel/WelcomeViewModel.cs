@@ -1,4 +1,4 @@
-using BootstrapperApp.Installer.WiXBoostrapperApp;
+using static BootstrapperApp.Installer.WiXBoostrapperApp;
 using BootstrapperApp.Model;
 using Caliburn.Micro;
 using System.Windows;

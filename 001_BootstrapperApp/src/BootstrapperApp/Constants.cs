@@ -1,0 +1,6 @@
+namespace BootstrapperApp;
+
+static class Constants
+{
+    public const string EMPTY_STRING = "";
+}

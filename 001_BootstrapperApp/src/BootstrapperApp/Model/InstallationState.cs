@@ -1,0 +1,11 @@
+namespace BootstrapperApp.Model
+{
+    public enum InstallationState
+    {
+        Waiting,
+        Applying,
+        Applied,
+        Failed,
+        CanceledByUser
+    }
+}

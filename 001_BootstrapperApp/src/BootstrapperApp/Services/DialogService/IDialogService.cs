@@ -1,0 +1,7 @@
+namespace BootstrapperApp.Services.DialogService
+{
+    internal interface IDialogService
+    {
+        void ShowPrintDialog(string rtfContent);
+    }
+}

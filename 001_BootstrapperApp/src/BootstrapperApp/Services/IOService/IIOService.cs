@@ -1,0 +1,7 @@
+namespace BootstrapperApp.Services.IOService
+{
+    internal interface IIOService
+    {
+        string OpenFileDialog(string defaultPath);
+    }
+}
