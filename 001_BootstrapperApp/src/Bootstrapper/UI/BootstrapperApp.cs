@@ -3,6 +3,9 @@ using System.IO;
 using System.Windows.Forms;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
+// The host finds the bootstrapper application class through this attribute.
+[assembly: BootstrapperApplication(typeof(Bootstrapper.UI.BootstrapperApp))]
+
 namespace Bootstrapper.UI
 {
 	/// <summary>
@@ -36,8 +39,9 @@ namespace Bootstrapper.UI
 			{
 				SettingsModel.RestartOutlookApplication = false;
 			}
-			// Detection starts before the form runs. Its callbacks choose the first view.
-			Engine.Detect();
+			// Detection starts once the form is shown, so its callbacks, which choose the first view
+			// from the engine thread, find the window handle made on this thread.
+			_installerForm.Shown += (sender, e) => Engine.Detect();
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 			Application.Run(_installerForm);

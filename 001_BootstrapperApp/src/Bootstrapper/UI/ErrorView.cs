@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -16,6 +17,15 @@ namespace Bootstrapper.UI
 			InitializeComponent();
 		}
 
+		/// <summary>
+		/// Closing the form ends Application.Run, so the run goes on to copy logs and quit the
+		/// engine.
+		/// </summary>
+		private void handleCloseButtonClick(object sender, EventArgs eventArgs)
+		{
+			(ParentForm as InstallerForm)?.Close();
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)
@@ -30,6 +40,7 @@ namespace Bootstrapper.UI
 			Label label = new Label();
 			SuspendLayout();
 			btnNext.Text = "&Close";
+			btnNext.Click += handleCloseButtonClick;
 			lblSubTitle.Size = new Size(116, 13);
 			lblSubTitle.Text = "Please contact support";
 			lblTitle.Size = new Size(124, 13);

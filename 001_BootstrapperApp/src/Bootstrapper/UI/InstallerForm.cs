@@ -41,11 +41,11 @@ namespace Bootstrapper.UI
 		public void ShowInstallWelcomeView()
 		{
 			// In quiet mode no welcome view is shown. Planning starts at once and the window stays
-			// hidden.
+			// hidden; it is hidden on the UI thread, as this runs on the engine thread.
 			if (IsQuietMode)
 			{
 				_bootstrapperApp.StartInstallationProcess();
-				Hide();
+				Invoke(new Action(Hide));
 			}
 			else
 			{
@@ -73,12 +73,13 @@ namespace Bootstrapper.UI
 
 		public void DisplayExecutionMessage(string message)
 		{
-			(Controls[0] as IProgressView)?.UpdateMessage(message);
+			// In quiet mode no view is ever placed, so there is no Controls[0] to update.
+			(Controls.Count > 0 ? Controls[0] as IProgressView : null)?.UpdateMessage(message);
 		}
 
 		public void UpdateProgressIndicator(int overallPercentage)
 		{
-			(Controls[0] as IProgressView)?.UpdateProgress(overallPercentage);
+			(Controls.Count > 0 ? Controls[0] as IProgressView : null)?.UpdateProgress(overallPercentage);
 		}
 
 		public void ShowInstallCompleteView()
@@ -98,7 +99,7 @@ namespace Bootstrapper.UI
 			if (IsQuietMode)
 			{
 				_bootstrapperApp.StartInstallationProcess();
-				Hide();
+				Invoke(new Action(Hide));
 			}
 			else
 			{
