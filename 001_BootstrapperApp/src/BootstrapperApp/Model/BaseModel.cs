@@ -17,6 +17,11 @@ namespace BootstrapperApp.Model
         }
 
         /// <summary>
+        /// The installation's state, kept by the model; the two values below are derived from it.
+        /// </summary>
+        public abstract InstallationState InstallState { get; set; }
+
+        /// <summary>
         /// The wizard may leave the current step unless the engine is applying.
         /// </summary>
         public bool CanGoFurther => FinalInstallationState != InstallationState.Applying;
@@ -24,6 +29,6 @@ namespace BootstrapperApp.Model
         /// <summary>
         /// The state the installation has reached so far.
         /// </summary>
-        public InstallationState FinalInstallationState => this is WiXBootstrapperModel model ? model.InstallState : default;
+        public InstallationState FinalInstallationState => InstallState;
     }
 }

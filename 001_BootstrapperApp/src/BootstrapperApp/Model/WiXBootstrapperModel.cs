@@ -78,7 +78,7 @@ namespace BootstrapperApp.Model
             }
         }
 
-        public InstallationState InstallState
+        public override InstallationState InstallState
         {
             get => _bootstrapperModel.InstallState;
             set
