@@ -178,13 +178,20 @@ namespace BurnSetup
 
 		private void apply()
 		{
-			log("Apply begin");
-			for (int i = 0; i < _plan.Count; i++)
+			string[] installed;
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(_registrationKey))
 			{
-				string packageId = _plan[i].PackageId;
-				bool install = _plan[i].State == RequestState.Present;
+				installed = ((string)key?.GetValue("Packages") ?? "").Split(';');
+			}
+			// Like Burn, execute only the packages whose requested state differs from their current one.
+			List<PlanPackageBeginEventArgs> changes = _plan.Where(p => (p.State == RequestState.Present) != installed.Contains(p.PackageId)).ToList();
+			log("Apply begin, packages to change: " + changes.Count);
+			for (int i = 0; i < changes.Count; i++)
+			{
+				string packageId = changes[i].PackageId;
+				bool install = changes[i].State == RequestState.Present;
 				string message = (install ? "Installing " : "Removing ") + packageId;
-				log("Applying package: " + packageId + ", " + _plan[i].State);
+				log("Applying package: " + packageId + ", " + changes[i].State);
 				_application.Raise(new ExecuteMsiMessageEventArgs(message));
 				// The time a package takes, so that the progress can be followed.
 				Thread.Sleep(300);
@@ -192,7 +199,7 @@ namespace BurnSetup
 				File.WriteAllText(packageLog, DateTime.Now.ToString("s") + " " + message + Environment.NewLine
 					+ DateTime.Now.ToString("s") + " " + packageId + (install ? " installed" : " removed") + " successfully." + Environment.NewLine);
 				setVariable("WixBundleLog_" + packageId, packageLog);
-				_application.Raise(new ExecuteProgressEventArgs((i + 1) * 100 / _plan.Count));
+				_application.Raise(new ExecuteProgressEventArgs((i + 1) * 100 / changes.Count));
 			}
 			// The bundle stays registered while any of its packages is installed.
 			string[] present = _plan.Where(p => p.State == RequestState.Present).Select(p => p.PackageId).ToArray();

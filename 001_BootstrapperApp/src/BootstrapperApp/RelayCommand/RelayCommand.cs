@@ -3,18 +3,15 @@ using System.Windows.Input;
 namespace BootstrapperApp.RelayCommand
 {
     /// <summary>
-    /// A command that runs the given action with the command parameter; without a can-execute check it can always
-    /// run. WPF asks again whenever CommandManager suggests it.
+    /// A command that runs the given action with the command parameter; it can always run.
     /// </summary>
     public class RelayCommand : ICommand
     {
         private readonly Action<object> _execute;
-        private readonly Predicate<object>? _canExecute;
 
-        public RelayCommand(Action<object> execute, Predicate<object>? canExecute = null)
+        public RelayCommand(Action<object> execute)
         {
             _execute = execute;
-            _canExecute = canExecute;
         }
 
         public event EventHandler? CanExecuteChanged
@@ -25,7 +22,7 @@ namespace BootstrapperApp.RelayCommand
 
         public bool CanExecute(object? parameter)
         {
-            return _canExecute == null || _canExecute(parameter!);
+            return true;
         }
 
         public void Execute(object? parameter)
