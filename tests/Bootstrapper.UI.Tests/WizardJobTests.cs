@@ -37,7 +37,8 @@ public sealed class WizardJobTests : SetupTest
 			return wizard.Form.Controls[0] as InstallCompleteView;
 		});
 		Assert.Contains("Installing I.AddIn.User.x86 0", progress);
-		Assert.Contains("Removing I.AddIn.User.x64 25", progress);
+		// Packages planned Absent are not installed, so nothing is removed.
+		Assert.DoesNotContain(progress, p => p.StartsWith("Removing"));
 		wizard.Click("btnNext");
 
 		string log = wizard.End();
@@ -125,6 +126,7 @@ public sealed class WizardJobTests : SetupTest
 		Assert.Contains("'OUTLOOKRESTART' to value 'NO'", log);
 		Assert.Contains("Plan begin, action: Uninstall", log);
 		Assert.DoesNotContain("requested: Present", log);
+		Assert.Contains("Apply begin, packages to change: 1", log);
 		Assert.False(Registered());
 	}
 
@@ -169,6 +171,6 @@ public sealed class WizardJobTests : SetupTest
 		string folder = Path.Combine(Home, ".config", "BeltaTor");
 		Assert.Contains("Planned package: I.AddIn.User.x64, requested: Present", File.ReadAllText(Path.Combine(folder, "BeltaTorSetup.log")));
 		Assert.Contains("I.AddIn.User.x64 installed successfully.", File.ReadAllText(Path.Combine(folder, "BeltaTorUser64Bit.log")));
-		Assert.Contains("I.AddIn.Admin.x86 removed successfully.", File.ReadAllText(Path.Combine(folder, "BeltaTorAdmin32Bit.log")));
+		Assert.False(File.Exists(Path.Combine(folder, "BeltaTorAdmin32Bit.log")));
 	}
 }
