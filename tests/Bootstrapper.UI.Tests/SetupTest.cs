@@ -23,9 +23,6 @@ public abstract class SetupTest : IDisposable
 	private static readonly string Folder = AppDomain.CurrentDomain.BaseDirectory;
 	private static readonly string BundleKey = @"Software\Microsoft\Windows\CurrentVersion\Uninstall\"
 		+ (string)XElement.Load(Path.Combine(Folder, "bundle.xml")).Attribute("Id");
-	// Holds this process's connection to the display, so the display server (Xvfb) does not reset
-	// between the setup program's runs in processes of their own.
-	private static readonly Control DisplayConnection = new Control();
 	private readonly string _xdgConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 
 	protected readonly string Home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "setup-test-" + Guid.NewGuid().ToString("N"))).FullName;
