@@ -62,5 +62,12 @@ namespace Microsoft.Tools.WindowsInstallerXml.Bootstrapper
 
 	public class ApplyCompleteEventArgs : EventArgs
 	{
+		internal ApplyCompleteEventArgs(int status)
+		{
+			Status = status;
+		}
+
+		/// <summary>The HRESULT of the apply: 0 on success, negative when a package failed.</summary>
+		public int Status { get; }
 	}
 }

@@ -185,6 +185,11 @@ namespace BurnSetup
 			}
 			// Like Burn, execute only the packages whose requested state differs from their current one.
 			List<PlanPackageBeginEventArgs> changes = _plan.Where(p => (p.State == RequestState.Present) != installed.Contains(p.PackageId)).ToList();
+			string installFolder;
+			lock (_variables)
+			{
+				_variables.TryGetValue("INSTALLFOLDER", out installFolder);
+			}
 			log("Apply begin, packages to change: " + changes.Count);
 			for (int i = 0; i < changes.Count; i++)
 			{
@@ -195,10 +200,23 @@ namespace BurnSetup
 				_application.Raise(new ExecuteMsiMessageEventArgs(message));
 				// The time a package takes, so that the progress can be followed.
 				Thread.Sleep(300);
+				// Like a Windows Installer package, an install fails when its folder can't be made, as where a file
+				// has the folder's path.
+				bool failed = install && File.Exists(installFolder);
 				string packageLog = Path.ChangeExtension(LogPath, null) + "_" + i.ToString("000") + "_" + packageId + ".log";
 				File.WriteAllText(packageLog, DateTime.Now.ToString("s") + " " + message + Environment.NewLine
-					+ DateTime.Now.ToString("s") + " " + packageId + (install ? " installed" : " removed") + " successfully." + Environment.NewLine);
+					+ DateTime.Now.ToString("s") + " " + packageId + (failed ? " failed: '" + installFolder + "' is a file, not a folder."
+					: (install ? " installed" : " removed") + " successfully.") + Environment.NewLine);
 				setVariable("WixBundleLog_" + packageId, packageLog);
+				if (failed)
+				{
+					// Burn stops at a failed package, leaves the bundle's registration as it was and reports the
+					// package's error, here ERROR_INSTALL_FAILURE (1603) as an HRESULT.
+					log("Package failed: " + packageId);
+					log("Apply complete, status: 0x80070643");
+					_application.Raise(new ApplyCompleteEventArgs(unchecked((int)0x80070643)));
+					return;
+				}
 				_application.Raise(new ExecuteProgressEventArgs((i + 1) * 100 / changes.Count));
 			}
 			// The bundle stays registered while any of its packages is installed.
@@ -216,7 +234,7 @@ namespace BurnSetup
 				Registry.CurrentUser.DeleteSubKeyTree(_registrationKey, false);
 			}
 			log("Apply complete, bundle registered: " + (present.Length > 0));
-			_application.Raise(new ApplyCompleteEventArgs());
+			_application.Raise(new ApplyCompleteEventArgs(0));
 		}
 
 		private void setVariable(string name, string value)

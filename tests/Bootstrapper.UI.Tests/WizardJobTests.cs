@@ -50,6 +50,30 @@ public sealed class WizardJobTests : SetupTest
 	}
 
 	[Fact]
+	public void AFailedPackageShowsTheErrorViewAndFailsTheRun()
+	{
+		// A file stands where the install folder is to be made, so the package fails.
+		string taken = Path.Combine(Home, "taken");
+		File.WriteAllText(taken, "");
+		Wizard wizard = new Wizard();
+		wizard.View<InstallWelcomeView>();
+		wizard.Do(() => wizard.Find<CheckBox>("cbxLicenseAgreement").Checked = true);
+		wizard.Click("btnNext");
+		wizard.View<InstallPathView>();
+		wizard.Do(() => wizard.Find<TextBox>("txtInstallationPath").Text = taken);
+		wizard.Click("btnNext");
+		wizard.View<ErrorView>();
+		wizard.Click("btnNext");
+		Assert.Contains("Package failed: I.AddIn.User.x86", wizard.End());
+		Assert.NotEqual(0, wizard.ExitCode);
+		Assert.False(Registered());
+
+		// A silent run ends too, with the failure as its exit code.
+		File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(Home, ".config")).FullName, "Outlook2Web"), "");
+		Assert.NotEqual(0, RunSetup("/quiet").Code);
+	}
+
+	[Fact]
 	public void AdvancedOptionsChooseTheFolderAndThePackage()
 	{
 		Wizard wizard = new Wizard();
@@ -162,6 +186,8 @@ public sealed class WizardJobTests : SetupTest
 		string log = wizard.End();
 		Assert.Equal(0, wizard.ExitCode);
 		Assert.DoesNotContain("Plan begin", log);
+		// Without a display no view waits for the click, so a silent run ends.
+		Assert.Equal(0, RunSetup("/quiet /repair").Code);
 	}
 
 	[Fact]

@@ -16,6 +16,7 @@ namespace Bootstrapper.UI
 	{
 		private readonly InstallerForm _installerForm;
 		private LaunchAction _action;
+		private int _applyStatus;
 
 		public SettingsModel SettingsModel { get; } = new SettingsModel();
 
@@ -48,7 +49,7 @@ namespace Bootstrapper.UI
 			// Runs only after the form has closed. Logs are copied before Quit, while the engine
 			// variables that hold their paths are still readable.
 			copyLogsIntoInstallLocation();
-			Engine.Quit(0);
+			Engine.Quit(_applyStatus);
 		}
 
 		protected override void OnDetectBegin(DetectBeginEventArgs eventArgs)
@@ -123,6 +124,13 @@ namespace Bootstrapper.UI
 		protected override void OnApplyComplete(ApplyCompleteEventArgs eventArgs)
 		{
 			base.OnApplyComplete(eventArgs);
+			// A failed package fails the apply: the error view is shown, and the bundle quits with the status.
+			_applyStatus = eventArgs.Status;
+			if (eventArgs.Status < 0)
+			{
+				_installerForm.ShowErrorView();
+				return;
+			}
 			switch (_action)
 			{
 			case LaunchAction.Uninstall:

@@ -127,7 +127,15 @@ namespace Bootstrapper.UI
 
 		public void ShowErrorView()
 		{
-			replaceCurrentControl(new ErrorView());
+			// In quiet mode nobody could close the error view, so the window closes at once.
+			if (IsQuietMode)
+			{
+				Close();
+			}
+			else
+			{
+				replaceCurrentControl(new ErrorView());
+			}
 		}
 
 		private bool IsQuietMode
@@ -151,6 +159,11 @@ namespace Bootstrapper.UI
 			{
 				Invoke(new Action<InstallerViewBase>(replaceCurrentControl), new object[1] { newViewControl });
 				return;
+			}
+			// The old view is disposed once the current message, often a click on its own button, is handled.
+			foreach (Control oldViewControl in Controls)
+			{
+				BeginInvoke(new Action(oldViewControl.Dispose));
 			}
 			Controls.Clear();
 			Controls.Add(newViewControl);

@@ -214,10 +214,9 @@ namespace Bootstrapper.UI
             InstallFolder = Path.Combine(
                 IsAdminMode
                     ? Is64BitMode
-                        ? Registry.LocalMachine
-                            .GetValue("Software\\Microsoft\\Windows\\CurrentVersion\\ProgramW6432Dir",
-                                Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)
-                                    .Replace(" (x86)", string.Empty)).ToString()
+                        ? (Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Windows\\CurrentVersion", "ProgramW6432Dir", null)
+                            ?? Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)
+                                .Replace(" (x86)", string.Empty)).ToString()
                         : Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)
                     : Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Outlook2Web");
         }
