@@ -22,7 +22,7 @@ public class HardwareChecker : IHardwareChecker
         public string GetCpuName()
         {
             // Only processor 0 is read. A missing key or value yields "Unknown.".
-            RegistryKey? rk = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0\");
+            using RegistryKey? rk = Registry.LocalMachine.OpenSubKey(@"HARDWARE\DESCRIPTION\System\CentralProcessor\0\");
 
             var cpuName = rk?.GetValue("ProcessorNameString");
             return cpuName != null ? cpuName.ToString() ?? "Unknown.": "Unknown.";
@@ -30,12 +30,13 @@ public class HardwareChecker : IHardwareChecker
 
         public string GetSystemName()
         {
-            ManagementObjectSearcher win32OperatingSystem =
+            using ManagementObjectSearcher win32OperatingSystem =
                 new ManagementObjectSearcher("SELECT Caption FROM Win32_OperatingSystem");
+            using ManagementObjectCollection osRows = win32OperatingSystem.Get();
 
             // The first Caption returned is used. An empty query result gives "Unknown", without
             // the period the other getters append.
-            string os = win32OperatingSystem.Get().Cast<ManagementObject>()
+            string os = osRows.Cast<ManagementObject>()
                                             .Select(x => x.GetPropertyValue("Caption")).FirstOrDefault()
                                             ?.ToString() ?? "Unknown";
             return os ?? String.Empty;
@@ -269,7 +270,8 @@ public class HardwareChecker : IHardwareChecker
 
             using ManagementObjectSearcher win32ComputerSystem =
                 new ManagementObjectSearcher("SELECT TotalPhysicalMemory FROM Win32_ComputerSystem");
-            foreach (ManagementObject obj in win32ComputerSystem.Get())
+            using ManagementObjectCollection memoryRows = win32ComputerSystem.Get();
+            foreach (ManagementObject obj in memoryRows)
             {
                 memSizeInBytes += Convert.ToUInt64(obj["TotalPhysicalMemory"]);
             }

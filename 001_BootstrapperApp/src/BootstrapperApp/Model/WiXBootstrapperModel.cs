@@ -112,13 +112,17 @@ namespace BootstrapperApp.Model
         public void Plan(LaunchAction launchAction)
         {
             PlannedAction = launchAction;
+            // A plan made again, after a cancel returned to the pre-apply state, starts afresh.
+            _executingPackageOrderIndex.Clear();
+            ComponentsToInstall.Clear();
+            RequiredDiskSpace = 0;
             _engineManager.Plan(launchAction);
         }
 
         public void PlanLayout()
         {
-            // Without a layout directory on the command line, the current directory is used and no
-            // plan is started here.
+            // Without a layout directory on the command line, the current directory is used; the
+            // plan is started either way.
             if (string.IsNullOrEmpty(Command.LayoutDirectory))
             {
                 LayoutDirectory = Directory.GetCurrentDirectory();
@@ -126,8 +130,8 @@ namespace BootstrapperApp.Model
             else
             {
                 LayoutDirectory = Command.LayoutDirectory;
-                _engineManager.Plan(Command.Action);
             }
+            _engineManager.Plan(Command.Action);
         }
 
         public bool IsDowngrade
@@ -631,6 +635,7 @@ namespace BootstrapperApp.Model
             // The upgrade-service rules below form a chain. The first branch that matches sets
             // this flag, and every later branch then skips the package.
             var upgradeServiceHandled = false;
+            var upgradeServiceSizeAdded = false;
 
             if (component.PackageId.Equals("RM_Upgrade_Service"))
             {
@@ -655,6 +660,7 @@ namespace BootstrapperApp.Model
                         {
                             RequiredDiskSpace += BundleInfo.Packages.First(p => p.DisplayName == component.Name)
                                                            .InstalledSize;
+                            upgradeServiceSizeAdded = true;
                         }
 
                         upgradeServiceHandled = true;
@@ -717,13 +723,17 @@ namespace BootstrapperApp.Model
             }
 
             // A checked component that is not a prerequisite is always requested Present, and its
-            // installed size in bytes is added to RequiredDiskSpace.
+            // installed size in bytes is added to RequiredDiskSpace, unless the upgrade-service rule
+            // above has added it already.
             if (component.Checked && !component.IsPrerequisite)
             {
                 e.State = RequestState.Present;
                 component.RequestState = RequestState.Present;
-                RequiredDiskSpace +=
-                    BundleInfo.Packages.First(p => p.DisplayName == component.Name).InstalledSize;
+                if (!upgradeServiceSizeAdded)
+                {
+                    RequiredDiskSpace +=
+                        BundleInfo.Packages.First(p => p.DisplayName == component.Name).InstalledSize;
+                }
             }
             else if (!component.Checked && !component.IsPrerequisite)
             {

@@ -17,7 +17,7 @@ namespace BootstrapperApp.Navigation
             var sequence = new LinkedList<IPage>();
             sequence.AddLast(new LanguagesViewModel(eventAggregator));
             sequence.AddLast(new WelcomeViewModel(eventAggregator));
-            sequence.AddLast(new LicenseViewModel(Path.Combine(AppContext.BaseDirectory, "Resources", "License.rtf"), eventAggregator));
+            sequence.AddLast(new LicenseViewModel(Path.Combine("Resources", "License.rtf"), eventAggregator));
             sequence.AddLast(new ComponentsViewModel(eventAggregator));
             if (installerType == InstallerType.FullVersion)
             {

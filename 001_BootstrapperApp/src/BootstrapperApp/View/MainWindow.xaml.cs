@@ -31,7 +31,8 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// Asks on every close. The answer is stored either way, and only Yes closes the installer.
+    /// Asks on every close. The answer is stored either way, and only Yes closes the installer; No keeps the
+    /// window open.
     /// </summary>
     private void OnClosing(object sender, CancelEventArgs e)
     {
@@ -39,6 +40,7 @@ public partial class MainWindow : Window
             MessageBox.Show(Application.Current?.TryFindResource("IDS_CANCEL_CONFIRMATION")?.ToString() ?? Constants.EMPTY_STRING, WiXBaModel.InstallerName, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
 
         WiXBaModel.IsInstallationCanceled = cancelInstall;
+        e.Cancel = !cancelInstall;
 
         if (cancelInstall)
         {

@@ -42,8 +42,7 @@ namespace BootstrapperApp.ViewModel
         public string RequiredSpace => $"{WiXBaModel.RequiredSpace:0.0}";
         public string DiskSpace => _hardwareChecker.GetDiskSpace();
         /// <summary>
-        /// Compares against free space in the selected path, while CanExecute compares against
-        /// DiskSpace; the two can give different answers.
+        /// Compares against free space in the selected path, as CanExecute does.
         /// </summary>
         public bool IsEnoughSpaceForInstallation
         {
@@ -73,6 +72,7 @@ namespace BootstrapperApp.ViewModel
                 _selectedPath = value;
                 OnPropertyChanged(nameof(SelectedPath));
                 OnPropertyChanged(nameof(IsEnoughSpaceForInstallation));
+                OnPropertyChanged(nameof(CanGoFurther));
                 OnPropertyChanged(nameof(DiskSpace));
                 // Every path change is pushed into the model, so the components follow the chosen
                 // folder without a separate confirm step.
@@ -83,7 +83,7 @@ namespace BootstrapperApp.ViewModel
         public override bool CanExecute()
         {
             double requiredSpace = Convert.ToDouble(RequiredSpace);
-            double availableSpace = Convert.ToDouble(DiskSpace);
+            double availableSpace = Convert.ToDouble(_hardwareChecker.GetAvailableSpaceInPath(SelectedPath));
             // Equal values pass, so an exact fit still allows the next step.
             return requiredSpace <= availableSpace;
         }

@@ -22,9 +22,9 @@ namespace BootstrapperApp.ViewModel
 
             eventAggregator.Subscribe(this);
 
-            // The path is resolved against the current working directory, so it depends on where
-            // the process was started.
-            var path = System.IO.Path.Combine(System.Environment.CurrentDirectory, licenseResourcePath);
+            // A relative path is resolved against the program's folder, wherever the process was
+            // started.
+            var path = System.IO.Path.Combine(System.AppContext.BaseDirectory, licenseResourcePath);
 
             LicenseContent = FileHandler.ReadRtfFile(path);
 

@@ -34,8 +34,8 @@ namespace BootstrapperApp.ViewModel
         }
 
         /// <summary>
-        /// With nothing to install, a full-UI run shows an error and closes the installer; the
-        /// installation check below still follows.
+        /// With nothing to install, a full-UI run shows an error and closes the installer, and
+        /// nothing is installed.
         /// </summary>
         public override void PerformPageSteps()
         {
@@ -49,6 +49,7 @@ namespace BootstrapperApp.ViewModel
                         , MessageBoxButton.OK, MessageBoxImage.Error) == MessageBoxResult.OK)
                     {
                         WiXBaModel.CloseInstaller();
+                        return;
                     }
                 }
             }
