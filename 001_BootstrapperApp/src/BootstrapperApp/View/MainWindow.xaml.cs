@@ -31,8 +31,8 @@ public partial class MainWindow : Window
     }
 
     /// <summary>
-    /// Asks on every close. The answer is stored either way, and only Yes closes the installer; No keeps the
-    /// window open.
+    /// Asks on every close. The answer is stored either way, and only Yes closes the installer; No keeps a shown
+    /// window open, while a hidden one, which nobody could close later, still closes.
     /// </summary>
     private void OnClosing(object sender, CancelEventArgs e)
     {
@@ -40,7 +40,7 @@ public partial class MainWindow : Window
             MessageBox.Show(Application.Current?.TryFindResource("IDS_CANCEL_CONFIRMATION")?.ToString() ?? Constants.EMPTY_STRING, WiXBaModel.InstallerName, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
 
         WiXBaModel.IsInstallationCanceled = cancelInstall;
-        e.Cancel = !cancelInstall;
+        e.Cancel = !cancelInstall && WiXBaModel.Command.Display == Display.Full;
 
         if (cancelInstall)
         {
