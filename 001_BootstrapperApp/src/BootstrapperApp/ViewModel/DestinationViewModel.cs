@@ -42,7 +42,7 @@ namespace BootstrapperApp.ViewModel
         public string RequiredSpace => $"{WiXBaModel.RequiredSpace:0.0}";
         public string DiskSpace => _hardwareChecker.GetDiskSpace();
         /// <summary>
-        /// Compares against free space in the selected path, as CanExecute does.
+        /// Compares against free space in the selected path; CanExecute returns this answer.
         /// </summary>
         public bool IsEnoughSpaceForInstallation
         {
@@ -82,10 +82,8 @@ namespace BootstrapperApp.ViewModel
 
         public override bool CanExecute()
         {
-            double requiredSpace = Convert.ToDouble(RequiredSpace);
-            double availableSpace = Convert.ToDouble(_hardwareChecker.GetAvailableSpaceInPath(SelectedPath));
             // Equal values pass, so an exact fit still allows the next step.
-            return requiredSpace <= availableSpace;
+            return IsEnoughSpaceForInstallation;
         }
         public void PerformPageSteps()
         {
