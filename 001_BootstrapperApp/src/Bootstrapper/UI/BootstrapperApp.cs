@@ -162,33 +162,33 @@ namespace Bootstrapper.UI
 
 		private void copyLogsIntoInstallLocation()
 		{
-			string text = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "BeltaTor");
-			if (!Directory.Exists(text))
+			string targetFolder = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "BeltaTor");
+			if (!Directory.Exists(targetFolder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(targetFolder);
 			}
-			copyLogIntoInstallLocation(text, "WixBundleLog", "BeltaTorSetup.log");
-			copyLogIntoInstallLocation(text, "WixBundleLog_I.AddIn.User.x86", "BeltaTorUser32Bit.log");
-			copyLogIntoInstallLocation(text, "WixBundleLog_I.AddIn.User.x64", "BeltaTorUser64Bit.log");
-			copyLogIntoInstallLocation(text, "WixBundleLog_I.AddIn.Admin.x86", "BeltaTorAdmin32Bit.log");
-			copyLogIntoInstallLocation(text, "WixBundleLog_I.AddIn.Admin.x64", "BeltaTorAdmin64Bit.log");
+			copyLogIntoInstallLocation(targetFolder, "WixBundleLog", "BeltaTorSetup.log");
+			copyLogIntoInstallLocation(targetFolder, "WixBundleLog_I.AddIn.User.x86", "BeltaTorUser32Bit.log");
+			copyLogIntoInstallLocation(targetFolder, "WixBundleLog_I.AddIn.User.x64", "BeltaTorUser64Bit.log");
+			copyLogIntoInstallLocation(targetFolder, "WixBundleLog_I.AddIn.Admin.x86", "BeltaTorAdmin32Bit.log");
+			copyLogIntoInstallLocation(targetFolder, "WixBundleLog_I.AddIn.Admin.x64", "BeltaTorAdmin64Bit.log");
 		}
 
 		private void copyLogIntoInstallLocation(string targetFolder, string logVariable, string logName)
 		{
 			try
 			{
-				string text = Engine.StringVariables[logVariable];
+				string logPath = Engine.StringVariables[logVariable];
 				// An empty variable means no log was recorded under that name, so there is nothing
 				// to copy.
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(logPath))
 				{
 					return;
 				}
 				string destFileName = Path.Combine(targetFolder, logName);
 				// Copy failures are swallowed so the remaining logs are still tried and
 				// Engine.Quit still runs.
-				File.Copy(text, destFileName, overwrite: true);
+				File.Copy(logPath, destFileName, overwrite: true);
 			}
 			catch (Exception)
 			{

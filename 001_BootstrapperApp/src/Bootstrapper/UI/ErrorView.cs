@@ -37,7 +37,7 @@ namespace Bootstrapper.UI
 
 		private void InitializeComponent()
 		{
-			Label label = new Label();
+			Label lblErrorText = new Label();
 			SuspendLayout();
 			btnNext.Text = "&Close";
 			btnNext.Click += handleCloseButtonClick;
@@ -45,17 +45,17 @@ namespace Bootstrapper.UI
 			lblSubTitle.Text = "Please contact support";
 			lblTitle.Size = new Size(124, 13);
 			lblTitle.Text = "Setup error occurred";
-			label.Location = new Point(17, 74);
-			label.Name = "lblErrorText";
-			label.Size = new Size(479, 54);
-			label.TabIndex = 2;
-			label.Text = "BeltaTor setup wizard ended prematurely because of an error. Your system has not been modified. To install this program at a later time, run setup wizard again.";
+			lblErrorText.Location = new Point(17, 74);
+			lblErrorText.Name = "lblErrorText";
+			lblErrorText.Size = new Size(479, 54);
+			lblErrorText.TabIndex = 2;
+			lblErrorText.Text = "BeltaTor setup wizard ended prematurely because of an error. Your system has not been modified. To install this program at a later time, run setup wizard again.";
 			AutoScaleDimensions = new SizeF(6f, 13f);
 			AutoScaleMode = AutoScaleMode.Font;
-			Controls.Add(label);
+			Controls.Add(lblErrorText);
 			Name = "ErrorView";
 			Controls.SetChildIndex(btnNext, 0);
-			Controls.SetChildIndex(label, 0);
+			Controls.SetChildIndex(lblErrorText, 0);
 			ResumeLayout(false);
 		}
 	}

@@ -28,12 +28,12 @@ namespace Bootstrapper.UI
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			string text = _bootstrapperApp.Engine.StringVariables["WixBundleVersion"];
-			Text = Text + " v" + text.Substring(0, text.Length - 2);
+			string version = _bootstrapperApp.Engine.StringVariables["WixBundleVersion"];
+			Text = Text + " v" + version.Substring(0, version.Length - 2);
 			// The form starts minimized and off the taskbar. It is shown only when not quiet.
 			if (!IsQuietMode)
 			{
-				base.WindowState = FormWindowState.Normal;
+				WindowState = FormWindowState.Normal;
 				ShowInTaskbar = true;
 			}
 		}
@@ -157,7 +157,7 @@ namespace Bootstrapper.UI
 			// before the controls are touched.
 			if (InvokeRequired)
 			{
-				Invoke(new Action<InstallerViewBase>(replaceCurrentControl), new object[1] { newViewControl });
+				Invoke(new Action<InstallerViewBase>(replaceCurrentControl), newViewControl);
 				return;
 			}
 			// The old view is disposed once the current message, often a click on its own button, is handled.
@@ -185,15 +185,15 @@ namespace Bootstrapper.UI
 			SuspendLayout();
 			AutoScaleDimensions = new SizeF(6f, 13f);
 			AutoScaleMode = AutoScaleMode.Font;
-			base.ClientSize = new Size(494, 357);
-			base.FormBorderStyle = FormBorderStyle.FixedSingle;
-			base.Icon = (Icon)componentResourceManager.GetObject("$this.Icon");
-			base.MaximizeBox = false;
+			ClientSize = new Size(494, 357);
+			FormBorderStyle = FormBorderStyle.FixedSingle;
+			Icon = (Icon)componentResourceManager.GetObject("$this.Icon");
+			MaximizeBox = false;
 			Name = "InstallerForm";
 			ShowInTaskbar = false;
-			base.StartPosition = FormStartPosition.CenterScreen;
+			StartPosition = FormStartPosition.CenterScreen;
 			Text = "BeltaTor Setup";
-			base.WindowState = FormWindowState.Minimized;
+			WindowState = FormWindowState.Minimized;
 			ResumeLayout(false);
 		}
 	}

@@ -39,24 +39,24 @@ namespace Bootstrapper.UI
 
 		private void InitializeComponent()
 		{
-			Panel panel = new Panel();
-			PictureBox pictureBox = new PictureBox();
+			Panel pnlBanner = new Panel();
+			PictureBox pbxLogo = new PictureBox();
 			ComponentResourceManager componentResourceManager = new ComponentResourceManager(typeof(InstallerViewBase));
 			lblSubTitle = new Label();
 			lblTitle = new Label();
 			btnNext = new Button();
-			panel.SuspendLayout();
-			((ISupportInitialize)pictureBox).BeginInit();
+			pnlBanner.SuspendLayout();
+			((ISupportInitialize)pbxLogo).BeginInit();
 			SuspendLayout();
-			panel.BackColor = SystemColors.Window;
-			panel.Controls.Add(lblSubTitle);
-			panel.Controls.Add(lblTitle);
-			panel.Controls.Add(pictureBox);
-			panel.Dock = DockStyle.Top;
-			panel.Location = new Point(0, 0);
-			panel.Name = "pnlBanner";
-			panel.Size = new Size(510, 60);
-			panel.TabIndex = 0;
+			pnlBanner.BackColor = SystemColors.Window;
+			pnlBanner.Controls.Add(lblSubTitle);
+			pnlBanner.Controls.Add(lblTitle);
+			pnlBanner.Controls.Add(pbxLogo);
+			pnlBanner.Dock = DockStyle.Top;
+			pnlBanner.Location = new Point(0, 0);
+			pnlBanner.Name = "pnlBanner";
+			pnlBanner.Size = new Size(510, 60);
+			pnlBanner.TabIndex = 0;
 			lblSubTitle.AutoEllipsis = true;
 			lblSubTitle.AutoSize = true;
 			lblSubTitle.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -77,14 +77,14 @@ namespace Bootstrapper.UI
 			lblTitle.TabIndex = 2;
 			lblTitle.Text = "Title";
 			lblTitle.UseMnemonic = false;
-			pictureBox.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-			pictureBox.Image = (Image)componentResourceManager.GetObject("pbxLogo.Image");
-			pictureBox.Location = new Point(464, 14);
-			pictureBox.Name = "pbxLogo";
-			pictureBox.Size = new Size(32, 32);
-			pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
-			pictureBox.TabIndex = 1;
-			pictureBox.TabStop = false;
+			pbxLogo.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+			pbxLogo.Image = (Image)componentResourceManager.GetObject("pbxLogo.Image");
+			pbxLogo.Location = new Point(464, 14);
+			pbxLogo.Name = "pbxLogo";
+			pbxLogo.Size = new Size(32, 32);
+			pbxLogo.SizeMode = PictureBoxSizeMode.StretchImage;
+			pbxLogo.TabIndex = 1;
+			pbxLogo.TabStop = false;
 			btnNext.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			btnNext.Location = new Point(421, 359);
 			btnNext.Margin = new Padding(14);
@@ -96,12 +96,12 @@ namespace Bootstrapper.UI
 			AutoScaleMode = AutoScaleMode.None;
 			BackColor = SystemColors.Control;
 			Controls.Add(btnNext);
-			Controls.Add(panel);
+			Controls.Add(pnlBanner);
 			Name = "InstallerViewBase";
-			base.Size = new Size(510, 396);
-			panel.ResumeLayout(false);
-			panel.PerformLayout();
-			((ISupportInitialize)pictureBox).EndInit();
+			Size = new Size(510, 396);
+			pnlBanner.ResumeLayout(false);
+			pnlBanner.PerformLayout();
+			((ISupportInitialize)pbxLogo).EndInit();
 			ResumeLayout(false);
 		}
 	}

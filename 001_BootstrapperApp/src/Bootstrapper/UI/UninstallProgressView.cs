@@ -18,7 +18,7 @@ namespace Bootstrapper.UI
         {
             // ProgressBar.Value throws ArgumentOutOfRangeException outside 0–100 (the default
             // range), so pass a clamped percentage.
-            this.pbrUininstallProgress.Value = overallPercentage;
+            this.pbrUninstallProgress.Value = overallPercentage;
         }
 
         public void UpdateMessage(string message)
@@ -37,7 +37,7 @@ namespace Bootstrapper.UI
 
         private void InitializeComponent()
         {
-            this.pbrUininstallProgress = new ProgressBar();
+            this.pbrUninstallProgress = new ProgressBar();
             this.lblUninstallMessage = new Label();
             this.SuspendLayout();
             // 
@@ -55,13 +55,13 @@ namespace Bootstrapper.UI
             this.lblTitle.Size = new System.Drawing.Size(135, 13);
             this.lblTitle.Text = @"Uninstall is in progress";
             // 
-            // pbrUininstallProgress
+            // pbrUninstallProgress
             // 
-            this.pbrUininstallProgress.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
-            this.pbrUininstallProgress.Location = new System.Drawing.Point(14, 195);
-            this.pbrUininstallProgress.Name = "pbrUininstallProgress";
-            this.pbrUininstallProgress.Size = new System.Drawing.Size(482, 23);
-            this.pbrUininstallProgress.TabIndex = 0;
+            this.pbrUninstallProgress.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.pbrUninstallProgress.Location = new System.Drawing.Point(14, 195);
+            this.pbrUninstallProgress.Name = "pbrUninstallProgress";
+            this.pbrUninstallProgress.Size = new System.Drawing.Size(482, 23);
+            this.pbrUninstallProgress.TabIndex = 0;
             // 
             // lblUninstallMessage
             // 
@@ -77,16 +77,16 @@ namespace Bootstrapper.UI
             this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.Controls.Add(this.lblUninstallMessage);
-            this.Controls.Add(this.pbrUininstallProgress);
+            this.Controls.Add(this.pbrUninstallProgress);
             this.Name = "UninstallProgressView";
-            this.Controls.SetChildIndex(this.pbrUininstallProgress, 0);
+            this.Controls.SetChildIndex(this.pbrUninstallProgress, 0);
             this.Controls.SetChildIndex(this.btnNext, 0);
             this.Controls.SetChildIndex(this.lblUninstallMessage, 0);
             this.ResumeLayout(false);
         }
 
         private IContainer components;
-        private ProgressBar pbrUininstallProgress;
+        private ProgressBar pbrUninstallProgress;
         private Label lblUninstallMessage;
     }
 }
