@@ -341,7 +341,7 @@ namespace BootstrapperApp.Model
 
                 // When no process name is registered for the package, the out value stays null and
                 // an empty string is stored.
-                Consts.Consts.ApplicationsProcessName.TryGetValue(pkg.Id, out var proccessName);
+                Consts.Consts.ApplicationsProcessName.TryGetValue(pkg.Id, out var processName);
 
                 Components.Add(new Component
                 {
@@ -355,7 +355,7 @@ namespace BootstrapperApp.Model
                     IsSuiteComponentItem = rmSuiteComponents?.Contains(pkg.Id) ?? false,
                     ShouldBeVisibleInComponentsList = includePackage,
                     ComponentSizeInMb = pkg.InstalledSize / 1024.0 / 1024.0,
-                    ProcessNameThatNeedsToBeStoppedBeforeInstallationBegin = proccessName ?? "",
+                    ProcessNameThatNeedsToBeStoppedBeforeInstallationBegin = processName ?? "",
                 });
             }
 
@@ -421,13 +421,13 @@ namespace BootstrapperApp.Model
                             component.PackageId.Equals("RM_Device_Programmer"))
                         {
                             // Retrieve the component with PackageId matching "RM_Upgrade_Service"
-                            var rmServerFeatureComponent = Components.FirstOrDefault(
+                            var upgradeServiceComponent = Components.FirstOrDefault(
                                                                                     a =>
                                                                                         a.PackageId.Equals("RM_Upgrade_Service"));
 
-                            if (rmServerFeatureComponent != null)
+                            if (upgradeServiceComponent != null)
                             {
-                                rmServerFeatureComponent.Checked = true;
+                                upgradeServiceComponent.Checked = true;
                             }
                         }
                     }
@@ -855,9 +855,9 @@ namespace BootstrapperApp.Model
             {
                 // The first planned component is shown as Installing before apply starts. The rest
                 // are updated by the execute events.
-                var firstOrDefault = ComponentsToInstall.FirstOrDefault();
-                if (firstOrDefault != null)
-                    firstOrDefault.ComponentState = ComponentState.Installing;
+                var firstComponent = ComponentsToInstall.FirstOrDefault();
+                if (firstComponent != null)
+                    firstComponent.ComponentState = ComponentState.Installing;
                 Console.WriteLine("[PLANCOMPLETE] component...");
                 if (Hresult.Succeeded(e.Status))
                 {
@@ -990,12 +990,12 @@ namespace BootstrapperApp.Model
             {
                 // get package name
                 Package = GetPackageName(e.PackageId);
-                var cacheComponent = Components.FirstOrDefault(a => a.PackageId.Equals(e.PackageId));
+                var component = Components.FirstOrDefault(a => a.PackageId.Equals(e.PackageId));
                 // A component already marked Failed keeps that state. An execute begin event does
                 // not reset it.
-                if (cacheComponent != null && cacheComponent.ComponentState != ComponentState.Failed)
+                if (component != null && component.ComponentState != ComponentState.Failed)
                 {
-                    cacheComponent.ComponentState = ComponentState.Installing;
+                    component.ComponentState = ComponentState.Installing;
                 }
             }
         }
@@ -1005,10 +1005,10 @@ namespace BootstrapperApp.Model
             // Status 0 means success, and any other value is a failure. A Failed state already set
             // is never overwritten.
             var componentState = e.Status == 0 ? ComponentState.Installed : ComponentState.Failed;
-            var cacheComponent = Components.FirstOrDefault(a => a.PackageId.Equals(e.PackageId));
-            if (cacheComponent != null && cacheComponent.ComponentState != ComponentState.Failed)
+            var component = Components.FirstOrDefault(a => a.PackageId.Equals(e.PackageId));
+            if (component != null && component.ComponentState != ComponentState.Failed)
             {
-                cacheComponent.ComponentState = componentState;
+                component.ComponentState = componentState;
             }
         }
 

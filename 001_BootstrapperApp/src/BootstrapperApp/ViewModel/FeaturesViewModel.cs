@@ -57,22 +57,22 @@ namespace BootstrapperApp.ViewModel
             WiXBaModel.AutoAddFeature = Components.FirstOrDefault(a => a.PackageId.Equals("AUTOADD_FEATURE"))?.Checked ?? false;
 
             var serverRadioManager = WiXBaModel.Components.FirstOrDefault(a => a.PackageId.Equals("RM_ServerFeature"));
-            var batchService = WiXBaModel.Components.FirstOrDefault(a => a.PackageId.Equals("RM_Upgrade_Service"));
+            var upgradeService = WiXBaModel.Components.FirstOrDefault(a => a.PackageId.Equals("RM_Upgrade_Service"));
             // The upgrade service follows the server feature together with auto-update; it is
             // checked only when both are on and is cleared in every other case, whatever the user
             // picked.
             if (serverRadioManager != null && serverRadioManager.Checked && AutoUpdate)
             {
-                if(batchService != null)
+                if(upgradeService != null)
                 {
-                    batchService.Checked = true;
+                    upgradeService.Checked = true;
                 }
             }
             else
             {
-                if (batchService != null)
+                if (upgradeService != null)
                 {
-                    batchService.Checked = false;
+                    upgradeService.Checked = false;
                 }
             }
         }

@@ -136,16 +136,16 @@ namespace BootstrapperApp.ViewModel
             NextStepAction = Application.Current?.TryFindResource("IDS_NEXT_BUTTON")?.ToString() ?? "";
 
             // An undefined enum value has no name and falls back to English.
-            var langualeName = System.Enum.GetName(typeof(Language), SelectedLanguage);
+            var languageName = System.Enum.GetName(typeof(Language), SelectedLanguage);
 
-            if(langualeName == null)
+            if(languageName == null)
             {
-                langualeName = "English";
+                languageName = "English";
             }
 
             string engineLang;
             // If the name has no code, engineLang stays null and is still passed to the engine.
-            BootstrapperApp.Consts.Consts.LanguagesToCodes.TryGetValue(langualeName, out engineLang);
+            BootstrapperApp.Consts.Consts.LanguagesToCodes.TryGetValue(languageName, out engineLang);
 
             WiXBaModel.Engine.SetVariableString("SelectedLang", engineLang, false);
             SetEngineVariableForToolsLanguage(SelectedLanguage);

@@ -127,14 +127,13 @@ namespace BootstrapperApp.ViewModel
             // The current page's steps run before navigation, so the page can update shared state
             // that the skip logic below reads.
             SelectedPage.PerformPageSteps();
-            IPage page = SelectedPage;
             var RMServer = WiXBaModel.Components.FirstOrDefault(a => a.PackageId.Equals("RM_ServerFeature"));
 
             // On the components page, LM_FEATURES is skipped only when RM_ServerFeature exists and
             // is unchecked; in every other case it is shown again.
             if (SelectedPage.PageId.Equals("LM_COMPONENTS"))
             {
-                if (RMServer != null && RMServer is not null && !RMServer.Checked)
+                if (RMServer != null && !RMServer.Checked)
                 {
                     // Throws if the sequence has no LM_FEATURES page, unlike the null-checked
                     // branch below.
@@ -142,17 +141,15 @@ namespace BootstrapperApp.ViewModel
                 }
                 else
                 {
-                    var page1 = _navigationService.GetPages().FirstOrDefault(a => a.PageId.Equals("LM_FEATURES"));
-                    if (page1 != null)
+                    var featuresPage = _navigationService.GetPages().FirstOrDefault(a => a.PageId.Equals("LM_FEATURES"));
+                    if (featuresPage != null)
                     {
-                        page1.ShouldBeSkipped = false;
+                        featuresPage.ShouldBeSkipped = false;
                     }
                 }
             }
 
-            page = _navigationService.GetNextPage(false);
-
-            SelectedPage = page;
+            SelectedPage = _navigationService.GetNextPage(false);
         }
         private void PreviousPage(object param)
         {

@@ -166,7 +166,7 @@ namespace BootstrapperApp.ViewModel
                 return "";
             }
 
-            var result = Consts.Consts.EstimatedInstallationFeaturesTimeInMinutes.TryGetValue(componentId, out int time);
+            Consts.Consts.EstimatedInstallationFeaturesTimeInMinutes.TryGetValue(componentId, out int time);
             if (time == 1)
             {
                 var unit = Application.Current?.TryFindResource("IDS_MINUTE")?.ToString() ?? string.Empty;

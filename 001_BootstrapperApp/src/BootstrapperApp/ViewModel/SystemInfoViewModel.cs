@@ -107,16 +107,14 @@ namespace BootstrapperApp.ViewModel
         {
             get
             {
-                var result = _hardwareChecker.ValidateCpu();
-                return result;
+                return _hardwareChecker.ValidateCpu();
             }
         }
         public ValidationResult RamValidationResult
         {
             get
             {
-                var result = _hardwareChecker.ValidateRam();
-                return result;
+                return _hardwareChecker.ValidateRam();
             }
 
         }
@@ -126,8 +124,7 @@ namespace BootstrapperApp.ViewModel
             {
                 // This check uses a fixed 12, not WiXBaModel.RequiredDiskSpace, which is what the
                 // capability items use.
-                var result = _hardwareChecker.ValidateDiskSpace(12);
-                return result;
+                return _hardwareChecker.ValidateDiskSpace(12);
             }
 
         }
@@ -136,8 +133,7 @@ namespace BootstrapperApp.ViewModel
         {
             get
             {
-                var result = _hardwareChecker.ValidateOsVersion();
-                return result;
+                return _hardwareChecker.ValidateOsVersion();
             }
 
         }  
@@ -146,8 +142,7 @@ namespace BootstrapperApp.ViewModel
         {
             get
             {
-                var result = _hardwareChecker.ValidateSqlServerVersion();
-                return result;
+                return _hardwareChecker.ValidateSqlServerVersion();
             }
 
         }
