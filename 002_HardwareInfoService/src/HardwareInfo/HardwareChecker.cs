@@ -1,5 +1,6 @@
 using System.Management;
 using Microsoft.Win32;
+using HardwareInfoService;
 using HardwareInfoService.RegistryService;
 
 namespace HardwareInfo;
@@ -36,10 +37,9 @@ public class HardwareChecker : IHardwareChecker
 
             // The first Caption returned is used. An empty query result gives "Unknown", without
             // the period the other getters append.
-            string os = osRows.Cast<ManagementObject>()
+            return osRows.Cast<ManagementObject>()
                                             .Select(x => x.GetPropertyValue("Caption")).FirstOrDefault()
                                             ?.ToString() ?? "Unknown";
-            return os ?? String.Empty;
         }
 
 
@@ -152,7 +152,7 @@ public class HardwareChecker : IHardwareChecker
         {
             ValidationResult result = new ValidationResult();
             //Check CPU
-            if (Environment.ProcessorCount < 6)
+            if (Environment.ProcessorCount < Consts.MinProcessorCount)
             {
                 result.Status = ValidationStatus.PassedWithWarning;
                 result.Message = "The specification of the installed CPU may negatively affect the performance of the application.";
@@ -176,7 +176,7 @@ public class HardwareChecker : IHardwareChecker
             var memSizeInBytes = GetTotalPhysicalMemory();
             var memSizeInGBs = (double)memSizeInBytes / 1024 / 1024 / 1024;
 
-            if (memSizeInGBs < 4)
+            if (memSizeInGBs < Consts.MinRamSize)
             {
                 result.Status = ValidationStatus.PassedWithWarning;
                 result.Message = "Amount of system memory may interfere with product performance.";

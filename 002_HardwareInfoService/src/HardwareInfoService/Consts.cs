@@ -3,8 +3,7 @@ namespace HardwareInfoService;
 internal class Consts
 {
     /// <summary>
-    /// The same thresholds appear as literals in ValidateRam (GiB) and ValidateCpu (logical
-    /// processors).
+    /// The thresholds below which ValidateRam (GiB) and ValidateCpu (logical processors) warn.
     /// </summary>
     internal const float MinRamSize = 4.0f;
     internal const int MinProcessorCount = 6;

@@ -21,9 +21,9 @@ internal class RegistryService : IRegistryService
             {
                 // Opened read-only. A missing key or value, or any exception, yields an empty
                 // string and never null.
-                using (RegistryKey? localhost = local64.OpenSubKey(path, RegistryRights.ExecuteKey))
+                using (RegistryKey? subKey = local64.OpenSubKey(path, RegistryRights.ExecuteKey))
                 {
-                    result = (localhost?.GetValue(registryKey)?.ToString() ?? string.Empty);
+                    result = subKey?.GetValue(registryKey)?.ToString() ?? string.Empty;
                 }
             }
         }
