@@ -23,7 +23,7 @@ public class HardwareCheckerTests : IDisposable
         .Where(d => d.IsReady && d.DriveType == DriveType.Fixed)
         .Max(d => d.TotalFreeSpace / 1024D / 1024D / 1024D);
 
-    // Job C1: CPU name, OS name, RAM, largest free space and free space at a path, from this machine.
+    // CPU name, OS name, RAM, largest free space and free space at a path, from this machine.
     [Fact]
     public void SystemFacts_AreThisMachines()
     {
@@ -41,7 +41,7 @@ public class HardwareCheckerTests : IDisposable
         Assert.Equal(rootFree, double.Parse(_checker.GetAvailableSpaceInPath("/"), CultureInfo.CurrentCulture), 1);
     }
 
-    // Job C2: an installed instance gives its version name and is due for an upgrade.
+    // An installed instance gives its version name and is due for an upgrade.
     [Fact]
     public void SqlServerInstance_NameAndUpgrade()
     {
@@ -52,7 +52,7 @@ public class HardwareCheckerTests : IDisposable
         Assert.True(_checker.IsSqlServerGoingToBeUpgraded());
     }
 
-    // Job C3: each validation gives status, message and message id.
+    // Each validation gives status, message and message id.
     [Fact]
     public void Validations_GiveStatusMessageAndId()
     {

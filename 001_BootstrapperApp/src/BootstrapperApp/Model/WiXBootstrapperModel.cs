@@ -26,10 +26,10 @@ namespace BootstrapperApp.Model
 
         private bool ShouldShowSqlSystemInfoAndFeatures()
         {
-            var sqlServer = Components.FirstOrDefault(c => c.PackageId.Equals("RM_ServerFeature"));
+            var serverFeature = Components.FirstOrDefault(c => c.PackageId.Equals("RM_ServerFeature"));
 
             // The SQL details are shown only when the server feature exists and is checked.
-            return sqlServer != null && sqlServer.Checked;
+            return serverFeature != null && serverFeature.Checked;
         }
 
         public ObservableCollection<Component> ComponentsToInstall { get; private set; } = new ObservableCollection<Component>();
